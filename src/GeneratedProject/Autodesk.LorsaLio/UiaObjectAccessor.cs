@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Threading;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Windows.Threading;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.CompilerServices;
+
+namespace Autodesk.LorsaLio
+{
+    public class UiaObjectAccessor
+    {
+        private static Dispatcher s_dispatcher = null;
+        #region UIA Members
+
+        public static void InvokeAsync(Action action)
+        {
+            if (s_dispatcher == null)
+                s_dispatcher = Dispatcher.FromThread(Thread.CurrentThread);
+            s_dispatcher.InvokeAsync(action);
+        }
+
+        public static bool IsGetUiaObject(Message msg)
+        {
+            if (msg.Msg == User32Api.WM_GETOBJECT &&
+               msg.LParam.ToInt64() == -25) // UiaRootObjectId
+            {
+                return true;
+            }
+            return false;
+        }
+
+        #region Accessible
+
+        private static Dictionary<IntPtr, UiaAccessibleObjectBase> s_accessibleMap = null;
+        #endregion
+
+        public static void AddFormAcessible(FormAccessible formAccessible)
+        {
+            //get all child control and register wndproc and 
+            AddAccessible(formAccessible);
+            _CreateMenuAccessible(formAccessible.Owner);
+
+            CreateChildControlAccessible(formAccessible.Owner, formAccessible);
+        }
+
+        public static void AddAccessible(UiaAccessibleObjectBase accessible)
+        {
+            if (s_accessibleMap == null)
+                s_accessibleMap = new Dictionary<IntPtr, UiaAccessibleObjectBase>();
+            if (!s_accessibleMap.ContainsKey(accessible.OwnerHandle))
+                s_accessibleMap.Add(accessible.OwnerHandle, accessible);
+        }
+
+        public static UiaAccessibleObjectBase TryGetAccessible(IntPtr hwnd)
+        {
+            if (s_accessibleMap == null)
+                s_accessibleMap = new Dictionary<IntPtr, UiaAccessibleObjectBase>();
+            UiaAccessibleObjectBase types;
+            s_accessibleMap.TryGetValue(hwnd, out types);
+            return types;
+        }
+
+        #region WndProc
+        private delegate IntPtr WindowProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam);
+
+        private static WindowProc _newWndProc = new WindowProc(WndProc);
+        private static Dictionary<IntPtr, IntPtr> _ControlsOldCallBack = new Dictionary<IntPtr, IntPtr>();
+        #endregion
+
+        public static void CreateChildControlAccessible(Control control, UiaAccessibleObjectBase parent)
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (s_accessibleMap.ContainsKey(child.Handle))
+                    continue;
+                UiaAccessibleObjectBase currentParent = global::LorsaLio.Uia.UiaAccessibleFactory.CreateControlAccessible(child, parent);
+                _CreateMenuAccessible(child);
+
+                _RegisterControlWndProcHook(child);
+                if (currentParent == null)
+                    currentParent = parent;
+                CreateChildControlAccessible(child, currentParent);
+            }
+        }
+
+
+        private static void _CreateMenuAccessible(Control control)
+        {
+            if (control.ContextMenuStrip == null)
+                return;
+
+            if (s_accessibleMap.ContainsKey(control.ContextMenuStrip.Handle))
+                return;
+            if (s_accessibleMap.TryGetValue(control.Handle, out var parent))
+            {
+                global::LorsaLio.Uia.UiaAccessibleFactory.CreateControlAccessible(control.ContextMenuStrip, parent);
+                _RegisterControlWndProcHook(control.ContextMenuStrip);
+            }
+        }
+
+        public static void Detach(IntPtr handle)
+        {
+            if (s_accessibleMap != null && s_accessibleMap.ContainsKey(handle))
+            {
+                s_accessibleMap.Remove(handle);
+            }
+            if (_ControlsOldCallBack != null && _ControlsOldCallBack.ContainsKey(handle))
+            {
+                _ControlsOldCallBack.Remove(handle);
+            }
+        }
+
+        private static bool _RegisterControlWndProcHook(Control control)
+        {
+            if (_CanRegister(control))
+            {
+                IntPtr oldWndProc = _SetWindowProc(control.Handle);
+                _ControlsOldCallBack.Add(control.Handle, oldWndProc);
+                return true;
+            }
+            return false;
+        }
+
+        private static bool _CanRegister(Control ctrl)
+        {
+            if (!_ControlsOldCallBack.ContainsKey(ctrl.Handle) && ctrl.Handle != IntPtr.Zero) return true;
+            return false;
+        }
+
+        private static IntPtr _SetWindowProc(IntPtr hWnd)
+        {
+            IntPtr hFun = Marshal.GetFunctionPointerForDelegate(_newWndProc);
+            return NativeMethods.SetWindowLongPtr(hWnd, User32Api.GWLP_WNDPROC, hFun);
+        }
+
+        private static IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam)
+        {
+            if (uMsg == User32Api.WM_GETOBJECT && lParam.ToInt64() == -25) // UiaRootObjectId
+            {
+                var el = UiaObjectAccessor.TryGetAccessible(hwnd);
+                if (el != null)
+                {
+                    var retValue = UiaCoreProviderApi.UiaReturnRawElementProvider(
+                        hwnd, (IntPtr)wParam, (IntPtr)lParam, ElementProxy.StaticWrap(el));
+                    return retValue;
+                }
+                else
+                    return IntPtr.Zero;
+            }
+
+            IntPtr IntCallBack;
+            if (_ControlsOldCallBack.TryGetValue(hwnd, out IntCallBack))
+            {
+                var rlt = NativeMethods.CallWindowProc(IntCallBack, hwnd, uMsg, wParam, lParam);
+
+                return rlt;
+            }
+            else
+            {
+                return IntPtr.Zero;
+            }
+
+
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows.Forms;
+using LorsaLio.Uia;
+
+namespace Autodesk.LorsaLio
+{  
+    public class FormAccessible :
+    ItemContainerAccessible
+    {
+        public FormAccessible(Form owner, UiaAccessibleObjectBase parent) :
+            base(owner, parent)
+        {
+
+        }
+
+        protected override string GetNameCore()
+        {
+            return Owner.Text;
+        }
+
+        protected override string GetAutomationIdCore()
+        {
+            string Controlid = GetControlId();
+            return $"{Controlid}_{(Owner as Form).Text}";
+        }
+    }
+}

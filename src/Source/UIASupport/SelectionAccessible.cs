@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+using LorsaLio.Uia;
+
+namespace Autodesk.LorsaLio
+{
+    /// <summary>
+    /// This class is responsible for processing the selected accessibles. With Multiple Selection and non Multiple Selecton.
+    /// </summary>
+    public class SelectionAccessible :
+        ItemContainerAccessible,
+        UIA.ISelectionProvider
+    {
+       
+        public SelectionAccessible(System.Windows.Forms.Control owner, UiaAccessibleObjectBase parent) :
+            base(owner, parent)
+        {
+        }
+
+        public override object GetPattern(int patternId)
+        {
+            if (patternId == 10001)
+            {
+                return this  as UIA.ISelectionProvider;
+            }
+
+            return base.GetPattern(patternId);
+        }
+
+        /// <summary>
+        /// The SelectionAccessible must be marked and be implemented the Multiple Selection
+        /// </summary>
+        public bool CanMutipleSelection { get; set; }
+
+        /// <summary>
+        /// if the selectaion changed, this method should judge if there's only one selection
+        /// </summary>
+        /// <param name="selectIntem"></param>
+        public void OnSelectionChanged(SelectionItemAccessible selectIntem)
+        {
+            if (SelectedItems == null)
+            {
+                SelectedItems = new List<SelectionItemAccessible>();
+            }
+
+            if (CanMutipleSelection == true || SelectedItems.Count ==0)
+            {
+                SelectedItems.Add(selectIntem);
+                return;
+            }
+
+            SelectedItems[0] = selectIntem;
+        }
+
+        public void RemoveSelection(SelectionItemAccessible selectIntem)
+        {
+            SelectedItems.Remove(selectIntem);
+        }
+
+        public void AddSelectedItem(SelectionItemAccessible selectIntem)
+        {
+            if (SelectedItems == null)
+            {
+                SelectedItems = new List<SelectionItemAccessible>();
+            }
+
+            if (!SelectedItems.Contains(selectIntem))
+            {
+                SelectedItems.Add(selectIntem);
+            }
+        }
+
+        public void RemoveSelectedItem(SelectionItemAccessible selectIntem)
+        {
+            if (SelectedItems == null)
+            {
+                SelectedItems = new List<SelectionItemAccessible>();
+            }
+
+            if (SelectedItems.Contains(selectIntem))
+            {
+                SelectedItems.Remove(selectIntem);
+            }
+        }
+
+        public List<SelectionItemAccessible> SelectedItems { get; private set; }
+
+        public System.Array GetSelection()
+        {
+            if (SelectedItems == null)
+            {
+                return System.Array.CreateInstance(typeof(ElementProxy), 0);
+            }
+
+            System.Array result = System.Array.CreateInstance(typeof(ElementProxy), SelectedItems.Count);
+            for (int i = 0; i < result.Length; i++)
+            {
+                result.SetValue(ElementProxy.StaticWrap(SelectedItems[i]), i);
+            }
+
+            return result;
+        }
+
+        public int CanSelectMultiple
+        {
+            get { return CanMutipleSelection ? 1 : 0; }
+        }
+
+        public int IsSelectionRequired
+        {
+            get { return 1; }
+        }
+
+        protected virtual void OnUiaSelectedItemChangeEvent(object sender, System.EventArgs e)
+        {
+
+        }
+    }
+}
