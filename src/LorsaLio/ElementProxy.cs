@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 
-using UIA = Autodesk.CustomUiAutomationCore;
-
 namespace Autodesk.LorsaLio
 {
     /// <summary>

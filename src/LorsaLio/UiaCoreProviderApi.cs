@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Security;
 
-using UIA = Autodesk.CustomUiAutomationCore;
-
 namespace Autodesk.LorsaLio
 {
     /// <summary>

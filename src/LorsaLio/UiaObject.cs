@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using UIA = Autodesk.CustomUiAutomationCore;
-
 namespace Autodesk.LorsaLio
 {
     public class UiaAccessibleObjectBase

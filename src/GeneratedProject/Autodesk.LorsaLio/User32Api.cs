@@ -49,7 +49,7 @@ namespace Autodesk.LorsaLio
         [DllImport("UIAutomationCore.dll", EntryPoint = "UiaRaiseAutomationPropertyChangedEvent", CharSet = CharSet.Unicode)]
         [SecurityCritical]
         [SuppressUnmanagedCodeSecurity]
-        public static extern int RawUiaRaiseAutomationPropertyChangedEvent(UIA.IRawElementProviderSimple provider, int id, object oldValue, object newValue);
+        public static extern int RawUiaRaiseAutomationPropertyChangedEvent(UIA.IRawElementProviderSimple provider, int id, [MarshalAs(UnmanagedType.Struct)] object oldValue, [MarshalAs(UnmanagedType.Struct)] object newValue);
 
         [DllImport("UIAutomationCore.dll", EntryPoint = "UiaRaiseStructureChangedEvent", CharSet = CharSet.Unicode)]
         [SuppressUnmanagedCodeSecurity]

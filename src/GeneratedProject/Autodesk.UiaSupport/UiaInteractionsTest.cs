@@ -13,16 +13,65 @@ namespace Autodesk.UiaSupport
         Select
     }
 
+    /// <summary>
+    /// Marks the types that serve UIA recording and replaying.
+    /// </summary>
+    public sealed class UIAAttribute : Attribute
+    {
+    }
+
     [UIAAttribute]
     public enum VirtualKeyShort : short
     {
         LBUTTON = 0x01,
-        CONTROL = 0x11
+        SHIFT = 0x10,
+        CONTROL = 0x11,
+        MENU = 0x12,
+        LWIN = 0x5B
     }
 }
 
 namespace UIA
 {
+    public static class UIA
+    {
+        public const int InvokePatternId = 10000;
+        public const int ValuePatternId = 10002;
+        public const int Invoke_InvokedEventId = 20009;
+        public const int SelectionItem_ElementAddedToSelectionEventId = 20010;
+        public const int SelectionItem_ElementSelectedEventId = 20012;
+        public const int AutomationIdPropertyId = 30011;
+        public const int ValueValuePropertyId = 30045;
+    }
+
+    [TypeIdentifier("930299ce-9965-4dec-b0f4-a54848d4b667", "UIA.ProviderOptions")]
+    public enum ProviderOptions
+    {
+        ProviderOptions_ServerSideProvider = 2,
+        ProviderOptions_UseComThreading = 32
+    }
+
+    [TypeIdentifier("930299ce-9965-4dec-b0f4-a54848d4b667", "UIA.StructureChangeType")]
+    public enum StructureChangeType
+    {
+        StructureChangeType_ChildAdded = 0,
+        StructureChangeType_ChildRemoved = 1,
+        StructureChangeType_ChildrenInvalidated = 2,
+        StructureChangeType_ChildrenBulkAdded = 3,
+        StructureChangeType_ChildrenBulkRemoved = 4,
+        StructureChangeType_ChildrenReordered = 5
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 8)]
+    [TypeIdentifier("930299ce-9965-4dec-b0f4-a54848d4b667", "UIA.UiaRect")]
+    public struct UiaRect
+    {
+        public double left;
+        public double top;
+        public double width;
+        public double height;
+    }
+
     [TypeIdentifier("930299ce-9965-4dec-b0f4-a54848d4b667", "UIA.NavigateDirection")]
     public enum NavigateDirection
     {
@@ -130,8 +179,11 @@ namespace UIA
         //
         // Returns:
         //     The bounding rectangle as a UiaRect.
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        UiaRect get_BoundingRectangle();
+        UiaRect BoundingRectangle
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         //
         // Summary:
@@ -161,6 +213,14 @@ namespace UIA
             [MethodImpl(MethodImplOptions.InternalCall)]
             get;
         }
+    }
+
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("620CE2A5-AB8F-40A9-86CB-DE3C75599B58")]
+    [TypeIdentifier]
+    public interface IRawElementProviderFragmentRoot
+    {
     }
 
     //

@@ -39,7 +39,7 @@ namespace Autodesk.LorsaLio
         {
             // The last token is the Action type;
             int lastDotIndex = val.LastIndexOf('.');
-            string[] l = val.Substring(0, lastDotIndex).Split(',', System.StringSplitOptions.None);
+            string[] l = val.Substring(0, lastDotIndex).Split(new[] { ',' }, System.StringSplitOptions.None);
             if (l.Length < 2)
             {
                 throw new System.ArgumentException("val can't parase to point");
