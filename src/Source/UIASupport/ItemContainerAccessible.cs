@@ -58,7 +58,7 @@ namespace Autodesk.LorsaLio
                 {
                     for (int i = 0, max = accessible.ChildrenCount -1; i < max; i++)
                     {
-                        if(accessible.Children[i] == pStartAfter)
+                        if(ElementProxy.StaticWrap(accessible.Children[i]) == pStartAfter)
                         {
                             var result = accessible.Children[i+1];
                             return ElementProxy.StaticWrap(result);
