@@ -2,7 +2,7 @@
  * Stand-in for Windows' user32.dll, the window manager, so that LorsaLio runs off Windows.
  * Mono's Windows Forms doesn't go through user32, so nothing sends messages to the window
  * procedures that LorsaLio hooks: this stand-in keeps each window's procedure as
- * SetWindowLongPtr sets it, and SendMessageW calls it, which is how UIA's WM_GETOBJECT
+ * SetWindowLongPtrW sets it, and SendMessageW calls it, which is how UIA's WM_GETOBJECT
  * reaches the hook here. It keeps no window tree. Built as libuser32.so ("user32.dll")
  * and libUser32.so ("User32").
  */
@@ -31,7 +31,7 @@ static struct window *find_window(intptr_t hwnd)
     return NULL;
 }
 
-intptr_t SetWindowLongPtr(intptr_t hwnd, int index, intptr_t value)
+intptr_t SetWindowLongPtrW(intptr_t hwnd, int index, intptr_t value)
 {
     if (index != GWLP_WNDPROC)
         return 0;
@@ -56,7 +56,7 @@ intptr_t SetWindowLongPtr(intptr_t hwnd, int index, intptr_t value)
     return old;
 }
 
-intptr_t CallWindowProc(intptr_t proc, intptr_t hwnd, int msg, intptr_t wParam, intptr_t lParam)
+intptr_t CallWindowProcW(intptr_t proc, intptr_t hwnd, int msg, intptr_t wParam, intptr_t lParam)
 {
     return proc ? ((WNDPROC)proc)(hwnd, msg, wParam, lParam) : 0;
 }
@@ -64,7 +64,7 @@ intptr_t CallWindowProc(intptr_t proc, intptr_t hwnd, int msg, intptr_t wParam, 
 intptr_t SendMessageW(intptr_t hwnd, unsigned int msg, intptr_t wParam, intptr_t lParam)
 {
     struct window *window = find_window(hwnd);
-    return window ? CallWindowProc(window->proc, hwnd, (int)msg, wParam, lParam) : 0;
+    return window ? CallWindowProcW(window->proc, hwnd, (int)msg, wParam, lParam) : 0;
 }
 
 void NotifyWinEvent(unsigned int event, intptr_t hwnd, int idObject, int idChild)

@@ -162,7 +162,7 @@ namespace Autodesk.LorsaLio
         {
             get
             {
-                return Owner.Focused;
+                return Owner != null && Owner.Focused;
             }
         }
 
@@ -313,7 +313,7 @@ namespace Autodesk.LorsaLio
         {
             if (Parent != null)
             {
-                Parent.Children.Remove(this);
+                Parent.Children?.Remove(this);
             }
 
             _DeepClearChildren(this);

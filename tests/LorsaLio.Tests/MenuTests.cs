@@ -84,6 +84,12 @@ namespace LorsaLio.Tests
                 Assert.Equal(new[] { 1, 1 }, new[] { copy.IsSelected, paste.IsSelected });
                 string added = $"UiaRaiseAutomationEvent: event {UIA.UIA.SelectionItem_ElementAddedToSelectionEventId}\n";
                 Assert.Equal(added + added, events);
+
+                var container = new SelectionAccessible(demo.Form, null);
+                var ok = new SelectionItemAccessible(demo.Button, container);
+                Uia.Events(() => ok.OnSelected(demo.Button, null));
+                new SelectionItemAccessible(demo.TextBox, container).Select();
+                Assert.Equal(0, ok.IsSelected);
             }
         }
     }

@@ -39,6 +39,7 @@ namespace LorsaLio.Tests
                 demo.Menu.Show(demo.TextBox, Point.Empty);
                 var item = ElementProxy.StaticWrap(demo.Of(demo.Menu).Children[0]);
                 Assert.Same(item, Uia.Call(item, "get_HostRawElementProvider"));
+                Assert.Equal(false, property(item, 30008));
 
                 object rect = Uia.Call(proxy, "get_BoundingRectangle");
                 Func<string, double> side = name => (double)rect.GetType().GetField(name).GetValue(rect);
@@ -106,13 +107,20 @@ namespace LorsaLio.Tests
         }
 
         [Fact]
-        public void AMouseDownOnTheButtonRaisesInvoked()
+        public void AClickOnTheButtonRaisesInvokedAndAPressAloneDoesNot()
         {
             using (var demo = new DemoForm().Register())
             {
+                string invoked = $"UiaRaiseAutomationEvent: event {UIA.UIA.Invoke_InvokedEventId}\n";
                 MethodInfo onMouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
-                string events = Uia.Events(() => onMouseDown.Invoke(demo.Button, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) }));
-                Assert.Equal($"UiaRaiseAutomationEvent: event {UIA.UIA.Invoke_InvokedEventId}\n", events);
+                Assert.Equal("", Uia.Events(() => onMouseDown.Invoke(demo.Button, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0) })));
+                MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Equal(invoked, Uia.Events(() =>
+                {
+                    foreach (int msg in new[] { 0x201, 0x202 })
+                        wndProc.Invoke(demo.Button, new object[] { Message.Create(demo.Button.Handle, msg, (IntPtr)1, (IntPtr)0x50005) });
+                }));
+                Assert.Equal(invoked, Uia.Events(() => demo.Button.PerformClick()));
             }
         }
 

@@ -11,7 +11,7 @@ namespace LorsaLio.Tests
     {
         private delegate IntPtr WindowProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongPtrW")]
         private static extern IntPtr SetWindowLongPtr(IntPtr hwnd, int index, IntPtr value);
 
         [Fact]
@@ -66,6 +66,13 @@ namespace LorsaLio.Tests
                 Assert.Equal("OK", Uia.Name(provider));
                 Assert.Equal("Form_MainForm_Demo.Button_OkButton", Uia.Call(provider, "GetPropertyValue", UIA.UIA.AutomationIdPropertyId));
                 Assert.Equal(50000, Uia.Call(provider, "GetPropertyValue", 30003));
+
+                // A 64-bit process may get the object id zero-extended.
+                IntPtr zeroExtended = (IntPtr)(long)unchecked((uint)UiaCoreProviderApi.RootObjectId);
+                Assert.True(UiaObjectAccessor.IsGetUiaObject(Message.Create(demo.Button.Handle, User32Api.WM_GETOBJECT, IntPtr.Zero, zeroExtended)));
+                result = Uia.SendMessageW(demo.Button.Handle, User32Api.WM_GETOBJECT, IntPtr.Zero, zeroExtended);
+                Assert.Same(provider, Marshal.GetObjectForIUnknown(result));
+                Marshal.Release(result);
             }
         }
 
@@ -109,6 +116,13 @@ namespace LorsaLio.Tests
                 Assert.Null(UiaObjectAccessor.TryGetAccessible(text));
                 Assert.Null(UiaObjectAccessor.TryGetAccessible(menu));
                 Assert.Equal(IntPtr.Zero, Uia.SendMessageW(text, User32Api.WM_GETOBJECT, IntPtr.Zero, (IntPtr)UiaCoreProviderApi.RootObjectId));
+
+                var list = new ListBox { Top = 90 };
+                demo.Form.Controls.Add(list);
+                UiaAccessibleObjectBase container = new SelectionAccessible(list, demo.Accessible);
+                new SelectionItemAccessible(list, container);
+                list.Dispose();
+                Assert.DoesNotContain(container, demo.Accessible.Children);
             }
         }
     }

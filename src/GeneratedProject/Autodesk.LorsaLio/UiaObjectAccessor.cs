@@ -18,14 +18,14 @@ namespace Autodesk.LorsaLio
         public static void InvokeAsync(Action action)
         {
             if (s_dispatcher == null)
-                s_dispatcher = Dispatcher.FromThread(Thread.CurrentThread);
+                s_dispatcher = Dispatcher.CurrentDispatcher;
             s_dispatcher.InvokeAsync(action);
         }
 
         public static bool IsGetUiaObject(Message msg)
         {
             if (msg.Msg == User32Api.WM_GETOBJECT &&
-               msg.LParam.ToInt64() == -25) // UiaRootObjectId
+               (int)msg.LParam.ToInt64() == -25) // UiaRootObjectId
             {
                 return true;
             }
@@ -133,12 +133,14 @@ namespace Autodesk.LorsaLio
         private static IntPtr _SetWindowProc(IntPtr hWnd)
         {
             IntPtr hFun = Marshal.GetFunctionPointerForDelegate(_newWndProc);
+            if (IntPtr.Size == 4)
+                return NativeMethods.SetWindowLong(hWnd, User32Api.GWLP_WNDPROC, hFun);
             return NativeMethods.SetWindowLongPtr(hWnd, User32Api.GWLP_WNDPROC, hFun);
         }
 
         private static IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam)
         {
-            if (uMsg == User32Api.WM_GETOBJECT && lParam.ToInt64() == -25) // UiaRootObjectId
+            if (uMsg == User32Api.WM_GETOBJECT && (int)lParam.ToInt64() == -25) // UiaRootObjectId
             {
                 var el = UiaObjectAccessor.TryGetAccessible(hwnd);
                 if (el != null)

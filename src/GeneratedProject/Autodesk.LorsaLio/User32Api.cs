@@ -10,10 +10,14 @@ namespace Autodesk.LorsaLio
         [DllImport("User32", ExactSpelling = true, EntryPoint = "NotifyWinEvent", SetLastError = false)]
         public static extern void NotifyWinEvent(uint winEvent, HandleRef hwnd, int idObject, int idChild);
 
-        [DllImport("user32.dll", EntryPoint ="SetWindowLongPtr")]
+        [DllImport("user32.dll", EntryPoint ="SetWindowLongPtrW")]
         public static extern IntPtr SetWindowLongPtr(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
 
-        [DllImport("user32.dll", EntryPoint = "CallWindowProc")]
+        // 32-bit user32 has no SetWindowLongPtr: there a LONG holds the pointer.
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongW")]
+        public static extern IntPtr SetWindowLong(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
+
+        [DllImport("user32.dll", EntryPoint = "CallWindowProcW")]
         public static extern IntPtr CallWindowProc(IntPtr WndProc, IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", EntryPoint = "GetParent")]

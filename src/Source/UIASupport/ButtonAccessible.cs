@@ -13,7 +13,7 @@ namespace Autodesk.LorsaLio
         {
             if (Owner != null)
             {
-                Owner.MouseDown += new System.Windows.Forms.MouseEventHandler(OnUiaInvokeEvent);
+                Owner.Click += new System.EventHandler(OnUiaInvokeEvent);
             }
         } 
 

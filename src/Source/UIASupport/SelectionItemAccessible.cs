@@ -60,6 +60,7 @@ namespace Autodesk.LorsaLio
             SelectionAccessible parent = Parent as SelectionAccessible;
             if (parent.SelectedItems != null)
             {
+                parent.SelectedItems.ForEach(item => item.ItemSelected = false);
                 parent.SelectedItems.Clear();
             }
 
