@@ -105,10 +105,12 @@ namespace LorsaLio.Tests
         [Fact]
         public void ADisposedControlLeavesItsParentAndTheHandleMap()
         {
-            using (var demo = new DemoForm().Register())
+            using (var demo = new DemoForm())
             {
                 IntPtr text = demo.TextBox.Handle, menu = demo.Menu.Handle;
-                var textAccessible = demo.Of(demo.TextBox);
+                WindowProc former = (hwnd, msg, wParam, lParam) => (IntPtr)(msg + lParam.ToInt64());
+                SetWindowLongPtr(menu, User32Api.GWLP_WNDPROC, Marshal.GetFunctionPointerForDelegate(former));
+                var textAccessible = demo.Register().Of(demo.TextBox);
 
                 demo.TextBox.Dispose();
 
@@ -116,6 +118,9 @@ namespace LorsaLio.Tests
                 Assert.Null(UiaObjectAccessor.TryGetAccessible(text));
                 Assert.Null(UiaObjectAccessor.TryGetAccessible(menu));
                 Assert.Equal(IntPtr.Zero, Uia.SendMessageW(text, User32Api.WM_GETOBJECT, IntPtr.Zero, (IntPtr)UiaCoreProviderApi.RootObjectId));
+                // The menu outlives the text box: its messages reach its own procedure again.
+                Assert.Equal((IntPtr)0x401, Uia.SendMessageW(menu, 0x400, IntPtr.Zero, (IntPtr)1));
+                GC.KeepAlive(former);
 
                 var list = new ListBox { Top = 90 };
                 demo.Form.Controls.Add(list);

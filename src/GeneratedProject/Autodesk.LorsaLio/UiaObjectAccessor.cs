@@ -109,6 +109,11 @@ namespace Autodesk.LorsaLio
             }
             if (_ControlsOldCallBack != null && _ControlsOldCallBack.ContainsKey(handle))
             {
+                // a window that outlives its accessible, such as a shared context menu, gets its own procedure back
+                if (IntPtr.Size == 4)
+                    NativeMethods.SetWindowLong(handle, User32Api.GWLP_WNDPROC, _ControlsOldCallBack[handle]);
+                else
+                    NativeMethods.SetWindowLongPtr(handle, User32Api.GWLP_WNDPROC, _ControlsOldCallBack[handle]);
                 _ControlsOldCallBack.Remove(handle);
             }
         }
