@@ -11,6 +11,11 @@ namespace LorsaLio.Tests
     {
         private delegate IntPtr WindowProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
 
+        /// <summary>
+        /// A window's procedure before LorsaLio hooks it.
+        /// </summary>
+        private static readonly WindowProc s_former = (hwnd, msg, wParam, lParam) => (IntPtr)(msg + lParam.ToInt64());
+
         [DllImport("user32.dll", EntryPoint = "SetWindowLongPtrW")]
         private static extern IntPtr SetWindowLongPtr(IntPtr hwnd, int index, IntPtr value);
 
@@ -92,13 +97,11 @@ namespace LorsaLio.Tests
         {
             using (var demo = new DemoForm())
             {
-                WindowProc former = (hwnd, msg, wParam, lParam) => (IntPtr)(msg + lParam.ToInt64());
-                SetWindowLongPtr(demo.Button.Handle, User32Api.GWLP_WNDPROC, Marshal.GetFunctionPointerForDelegate(former));
+                SetWindowLongPtr(demo.Button.Handle, User32Api.GWLP_WNDPROC, Marshal.GetFunctionPointerForDelegate(s_former));
                 demo.Register();
 
                 Assert.Equal((IntPtr)(User32Api.WM_GETOBJECT - 4), Uia.SendMessageW(demo.Button.Handle, User32Api.WM_GETOBJECT, IntPtr.Zero, (IntPtr)(-4)));
                 Assert.Equal((IntPtr)0x401, Uia.SendMessageW(demo.Button.Handle, 0x400, IntPtr.Zero, (IntPtr)1));
-                GC.KeepAlive(former);
             }
         }
 
@@ -108,8 +111,7 @@ namespace LorsaLio.Tests
             using (var demo = new DemoForm())
             {
                 IntPtr text = demo.TextBox.Handle, menu = demo.Menu.Handle;
-                WindowProc former = (hwnd, msg, wParam, lParam) => (IntPtr)(msg + lParam.ToInt64());
-                SetWindowLongPtr(menu, User32Api.GWLP_WNDPROC, Marshal.GetFunctionPointerForDelegate(former));
+                SetWindowLongPtr(menu, User32Api.GWLP_WNDPROC, Marshal.GetFunctionPointerForDelegate(s_former));
                 var textAccessible = demo.Register().Of(demo.TextBox);
 
                 demo.TextBox.Dispose();
@@ -120,7 +122,6 @@ namespace LorsaLio.Tests
                 Assert.Equal(IntPtr.Zero, Uia.SendMessageW(text, User32Api.WM_GETOBJECT, IntPtr.Zero, (IntPtr)UiaCoreProviderApi.RootObjectId));
                 // The menu outlives the text box: its messages reach its own procedure again.
                 Assert.Equal((IntPtr)0x401, Uia.SendMessageW(menu, 0x400, IntPtr.Zero, (IntPtr)1));
-                GC.KeepAlive(former);
 
                 var list = new ListBox { Top = 90 };
                 demo.Form.Controls.Add(list);

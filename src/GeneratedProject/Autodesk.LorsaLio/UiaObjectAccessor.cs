@@ -110,10 +110,7 @@ namespace Autodesk.LorsaLio
             if (_ControlsOldCallBack != null && _ControlsOldCallBack.ContainsKey(handle))
             {
                 // a window that outlives its accessible, such as a shared context menu, gets its own procedure back
-                if (IntPtr.Size == 4)
-                    NativeMethods.SetWindowLong(handle, User32Api.GWLP_WNDPROC, _ControlsOldCallBack[handle]);
-                else
-                    NativeMethods.SetWindowLongPtr(handle, User32Api.GWLP_WNDPROC, _ControlsOldCallBack[handle]);
+                NativeMethods.SetWindowLongPtr(handle, User32Api.GWLP_WNDPROC, _ControlsOldCallBack[handle]);
                 _ControlsOldCallBack.Remove(handle);
             }
         }
@@ -138,8 +135,6 @@ namespace Autodesk.LorsaLio
         private static IntPtr _SetWindowProc(IntPtr hWnd)
         {
             IntPtr hFun = Marshal.GetFunctionPointerForDelegate(_newWndProc);
-            if (IntPtr.Size == 4)
-                return NativeMethods.SetWindowLong(hWnd, User32Api.GWLP_WNDPROC, hFun);
             return NativeMethods.SetWindowLongPtr(hWnd, User32Api.GWLP_WNDPROC, hFun);
         }
 

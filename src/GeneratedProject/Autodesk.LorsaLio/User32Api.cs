@@ -11,11 +11,16 @@ namespace Autodesk.LorsaLio
         public static extern void NotifyWinEvent(uint winEvent, HandleRef hwnd, int idObject, int idChild);
 
         [DllImport("user32.dll", EntryPoint ="SetWindowLongPtrW")]
-        public static extern IntPtr SetWindowLongPtr(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
+        private static extern IntPtr SetWindowLongPtr64(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
+
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongW")]
+        private static extern IntPtr SetWindowLong32(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
 
         // 32-bit user32 has no SetWindowLongPtr: there a LONG holds the pointer.
-        [DllImport("user32.dll", EntryPoint = "SetWindowLongW")]
-        public static extern IntPtr SetWindowLong(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
+        public static IntPtr SetWindowLongPtr(IntPtr hwnd, int nIndex, IntPtr dwNewLong)
+        {
+            return IntPtr.Size == 4 ? SetWindowLong32(hwnd, nIndex, dwNewLong) : SetWindowLongPtr64(hwnd, nIndex, dwNewLong);
+        }
 
         [DllImport("user32.dll", EntryPoint = "CallWindowProcW")]
         public static extern IntPtr CallWindowProc(IntPtr WndProc, IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
