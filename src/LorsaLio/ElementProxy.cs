@@ -45,7 +45,7 @@ namespace Autodesk.LorsaLio
         {
             switch (propertyId)
             {
-                case 30011: // AutomationId
+                case UIA.UIA.AutomationIdPropertyId:
                     return UiaAccessibleObject.AutomationId;
                 case 30012: // ClassName
                     return UiaAccessibleObject.ClassName;

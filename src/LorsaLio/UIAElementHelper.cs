@@ -187,14 +187,14 @@ namespace Autodesk.LorsaLio
         static public void RaiseCustomAutomationEvent(UiaAccessibleObjectBase provider, ElementInfoCollector info)
 		{
 			string res = SerializeAutomationElementInfo(info);
-			provider.RaiseAutomationPropertyChangedEvent(30045, "", res);
+			provider.RaiseAutomationPropertyChangedEvent(UIA.UIA.ValueValuePropertyId, "", res);
 		}
 		
 		static public void RaiseCustomAutomationEvent(UiaAccessibleObjectBase provider, int propId, string value, AutomationElementInfo info)
 		{
 			ElementInfoCollector customeInfo = new ElementInfoCollector(propId, value, info);
 			string res = SerializeAutomationElementInfo(customeInfo);
-			provider.RaiseAutomationPropertyChangedEvent(30045, "", res);
+			provider.RaiseAutomationPropertyChangedEvent(UIA.UIA.ValueValuePropertyId, "", res);
 		}
     }
 }

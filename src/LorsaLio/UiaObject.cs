@@ -237,7 +237,7 @@ namespace Autodesk.LorsaLio
         {
             string autoId = GetControlId();
             if (Parent != null)
-                autoId = string.Format("{0}.{1}", Parent.AutomationId, autoId);
+                autoId = string.Format(Consts.Automation_DotPrefix_0_1, Parent.AutomationId, autoId);
             return autoId;
         }
 
@@ -246,11 +246,11 @@ namespace Autodesk.LorsaLio
         /// </summary>
         protected virtual int GetControlTypeCore()
         {
-            var role = (AccessibleRole)(-1);
+            var role = AccessibleRole.Default;
             if (Owner != null)
             {
                 role = Owner.AccessibleRole;
-                if (role == (AccessibleRole)(-1) && Owner.AccessibilityObject != null)
+                if (role == AccessibleRole.Default && Owner.AccessibilityObject != null)
                 {
                     role = Owner.AccessibilityObject.Role;
                 }
@@ -292,7 +292,7 @@ namespace Autodesk.LorsaLio
                 if (string.IsNullOrEmpty(ctrlName) && Parent != null && Parent.ChildrenCount != 0)
                 {
                     int ctrlPos = Parent.Children.IndexOf(this);
-                    autoId = string.Format("{0}_{1}", controlName, ctrlPos);
+                    autoId = string.Format(Consts.Automation_Prefix_0_1, controlName, ctrlPos);
                 }
                 else if (ctrlName.StartsWith(controlName))
                 {
@@ -300,7 +300,7 @@ namespace Autodesk.LorsaLio
                 }
                 else
                 {
-                    autoId = string.Format("{0}_{1}", controlName, ctrlName);
+                    autoId = string.Format(Consts.Automation_Prefix_0_1, controlName, ctrlName);
                 }
             }
             return autoId;

@@ -25,7 +25,7 @@ namespace Autodesk.LorsaLio
         public static bool IsGetUiaObject(Message msg)
         {
             if (msg.Msg == User32Api.WM_GETOBJECT &&
-               (int)msg.LParam.ToInt64() == -25) // UiaRootObjectId
+               (int)msg.LParam.ToInt64() == UiaCoreProviderApi.RootObjectId)
             {
                 return true;
             }
@@ -140,7 +140,7 @@ namespace Autodesk.LorsaLio
 
         private static IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam)
         {
-            if (uMsg == User32Api.WM_GETOBJECT && (int)lParam.ToInt64() == -25) // UiaRootObjectId
+            if (uMsg == User32Api.WM_GETOBJECT && (int)lParam.ToInt64() == UiaCoreProviderApi.RootObjectId)
             {
                 var el = UiaObjectAccessor.TryGetAccessible(hwnd);
                 if (el != null)
