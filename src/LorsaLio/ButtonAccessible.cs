@@ -19,7 +19,7 @@ namespace Autodesk.LorsaLio
 
         public override object GetPattern(int patternId)
         {
-            if(patternId == (int)UIA.UIA.InvokePatternId)
+            if(patternId == UIA.UIA.InvokePatternId)
             {
                 return this;
             }

@@ -19,8 +19,7 @@ namespace Autodesk.LorsaLio
 
         protected override string GetAutomationIdCore()
         {
-            string Controlid = GetControlId();
-            return $"{Controlid}_{(Owner as Form).Text}";
+            return $"{GetControlId()}_{Owner.Text}";
         }
     }
 }

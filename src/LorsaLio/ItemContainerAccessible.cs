@@ -19,7 +19,7 @@ namespace Autodesk.LorsaLio
         {
             if(patternId == 10019)
             {
-                return this as UIA.IItemContainerProvider;
+                return this;
             }
 
             return base.GetPattern(patternId);
@@ -47,8 +47,7 @@ namespace Autodesk.LorsaLio
                 {
                     if(accessible.ChildrenCount != 0)
                     {
-                        var result = accessible.Children[0];
-                        return ElementProxy.StaticWrap(result);
+                        return ElementProxy.StaticWrap(accessible.Children[0]);
                     }
                     
                     return null;
@@ -60,14 +59,13 @@ namespace Autodesk.LorsaLio
                     {
                         if(ElementProxy.StaticWrap(accessible.Children[i]) == pStartAfter)
                         {
-                            var result = accessible.Children[i+1];
-                            return ElementProxy.StaticWrap(result);
+                            return ElementProxy.StaticWrap(accessible.Children[i+1]);
                         }
                     }
                 }
             }
 
-            else if (propertyId == (int)UIA.UIA.AutomationIdPropertyId)
+            else if (propertyId == UIA.UIA.AutomationIdPropertyId)
             {
                 string automationId = Value as string;
                 UIA.IRawElementProviderSimple result = _FindTargetInChildrenById(accessible, automationId);

@@ -56,7 +56,7 @@ namespace Autodesk.LorsaLio
 
         public override object GetPattern(int patternId)
         {
-            if (patternId == (int)UIA.UIA.ValuePatternId)
+            if (patternId == UIA.UIA.ValuePatternId)
             {
                 return this;
             }

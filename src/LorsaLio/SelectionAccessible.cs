@@ -23,7 +23,7 @@ namespace Autodesk.LorsaLio
         {
             if (patternId == 10001)
             {
-                return this  as UIA.ISelectionProvider;
+                return this;
             }
 
             return base.GetPattern(patternId);

@@ -16,7 +16,7 @@ namespace Autodesk.LorsaLio
         {
             if(patternId == 10010)
             {
-                return this as UIA.ISelectionItemProvider;
+                return this;
             }
 
             return base.GetPattern(patternId);
@@ -38,7 +38,7 @@ namespace Autodesk.LorsaLio
             SelectionAccessible selectionParent = Parent as SelectionAccessible;
             ItemSelected = true;
 
-            if ((Parent as SelectionAccessible).CanMutipleSelection)
+            if (selectionParent.CanMutipleSelection)
             {
                 selectionParent.OnSelectionChanged(this);
                 RaiseAutomationEvent(UIA.UIA.SelectionItem_ElementAddedToSelectionEventId);

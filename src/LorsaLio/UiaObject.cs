@@ -347,8 +347,7 @@ namespace Autodesk.LorsaLio
         /// <returns>element proxy</returns>
         protected internal UIA.IRawElementProviderSimple ProviderFromAccessibleObject(UiaAccessibleObjectBase accessibleObjectBase)
         {
-            UIA.IRawElementProviderSimple elementProxy = ElementProxy.StaticWrap(accessibleObjectBase);
-            return elementProxy;
+            return ElementProxy.StaticWrap(accessibleObjectBase);
         }
 
         /// <summary>

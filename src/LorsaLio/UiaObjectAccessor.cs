@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.CompilerServices;
+using LorsaLio.Uia;
 
 namespace Autodesk.LorsaLio
 {
@@ -76,7 +77,7 @@ namespace Autodesk.LorsaLio
             {
                 if (s_accessibleMap.ContainsKey(child.Handle))
                     continue;
-                UiaAccessibleObjectBase currentParent = global::LorsaLio.Uia.UiaAccessibleFactory.CreateControlAccessible(child, parent);
+                UiaAccessibleObjectBase currentParent = UiaAccessibleFactory.CreateControlAccessible(child, parent);
                 _CreateMenuAccessible(child);
 
                 _RegisterControlWndProcHook(child);
@@ -96,7 +97,7 @@ namespace Autodesk.LorsaLio
                 return;
             if (s_accessibleMap.TryGetValue(control.Handle, out var parent))
             {
-                global::LorsaLio.Uia.UiaAccessibleFactory.CreateControlAccessible(control.ContextMenuStrip, parent);
+                UiaAccessibleFactory.CreateControlAccessible(control.ContextMenuStrip, parent);
                 _RegisterControlWndProcHook(control.ContextMenuStrip);
             }
         }
@@ -145,9 +146,8 @@ namespace Autodesk.LorsaLio
                 var el = UiaObjectAccessor.TryGetAccessible(hwnd);
                 if (el != null)
                 {
-                    var retValue = UiaCoreProviderApi.UiaReturnRawElementProvider(
-                        hwnd, (IntPtr)wParam, (IntPtr)lParam, ElementProxy.StaticWrap(el));
-                    return retValue;
+                    return UiaCoreProviderApi.UiaReturnRawElementProvider(
+                        hwnd, wParam, lParam, ElementProxy.StaticWrap(el));
                 }
                 else
                     return IntPtr.Zero;
@@ -156,9 +156,7 @@ namespace Autodesk.LorsaLio
             IntPtr IntCallBack;
             if (_ControlsOldCallBack.TryGetValue(hwnd, out IntCallBack))
             {
-                var rlt = NativeMethods.CallWindowProc(IntCallBack, hwnd, uMsg, wParam, lParam);
-
-                return rlt;
+                return NativeMethods.CallWindowProc(IntCallBack, hwnd, uMsg, wParam, lParam);
             }
             else
             {

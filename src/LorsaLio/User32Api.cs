@@ -84,7 +84,7 @@ namespace Autodesk.LorsaLio
 
         public static void NotifyInvokeEvent(HandleRef hwnd)
         {
-            NativeMethods.NotifyWinEvent((uint)AccessibleEventConstants.EVENT_OBJECT_INVOKED,
+            NativeMethods.NotifyWinEvent(AccessibleEventConstants.EVENT_OBJECT_INVOKED,
                 hwnd, ObjectIdentifiers.OBJID_CLIENT, 0);
         }
 
