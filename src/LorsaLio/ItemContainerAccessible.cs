@@ -81,12 +81,12 @@ namespace Autodesk.LorsaLio
             return null;
         }
 
-        private static UIA.IRawElementProviderSimple _FindTargetInChildrenById(UiaAccessibleObjectBase accessible, string autoamtionId)
+        private static UIA.IRawElementProviderSimple _FindTargetInChildrenById(UiaAccessibleObjectBase accessible, string automationId)
         {
             for (int i = 0; i < accessible.ChildrenCount; i++)
             {
                 UiaAccessibleObjectBase child = accessible.Children[i];
-                if (child.AutomationId == autoamtionId)
+                if (child.AutomationId == automationId)
                 {
                     return ElementProxy.StaticWrap(child);
                 }

@@ -39,15 +39,15 @@ namespace Autodesk.LorsaLio
         {
             // The last token is the Action type;
             int lastDotIndex = val.LastIndexOf('.');
-            string[] l = val.Substring(0, lastDotIndex).Split(new[] { ',' }, System.StringSplitOptions.None);
-            if (l.Length < 2)
+            string[] coordinates = val.Substring(0, lastDotIndex).Split(new[] { ',' }, System.StringSplitOptions.None);
+            if (coordinates.Length < 2)
             {
                 throw new System.ArgumentException("val can't parase to point");
             }
 
             double x, y;
-            if (double.TryParse(l[0], out x) &&
-                double.TryParse(l[1], out y))
+            if (double.TryParse(coordinates[0], out x) &&
+                double.TryParse(coordinates[1], out y))
             {
                 Point pt = Parent.Owner.PointToScreen(new System.Drawing.Point((int)x, (int)y));
                 InputHelper.SimulateMouseClick(pt.X, pt.Y, MouseButton.Right, ModifierKeys.None);
@@ -81,9 +81,9 @@ namespace Autodesk.LorsaLio
 
             if (UIASupport.IsUIARecordingEnabled)
             {
-                Point ParentPoint = Parent.Owner.PointToScreen(new Point(0, 0));
-                double x = Owner.Location.X - ParentPoint.X;
-                double y = Owner.Location.Y - ParentPoint.Y;
+                Point parentPoint = Parent.Owner.PointToScreen(new Point(0, 0));
+                double x = Owner.Location.X - parentPoint.X;
+                double y = Owner.Location.Y - parentPoint.Y;
                 RaiseAutomationPropertyChangedEvent(UIA.UIA.ValueValuePropertyId, string.Empty, $"{x},{y}.MouseButtonClick");
             }
         }

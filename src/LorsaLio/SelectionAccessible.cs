@@ -37,8 +37,8 @@ namespace Autodesk.LorsaLio
         /// <summary>
         /// if the selectaion changed, this method should judge if there's only one selection
         /// </summary>
-        /// <param name="selectIntem"></param>
-        public void OnSelectionChanged(SelectionItemAccessible selectIntem)
+        /// <param name="selectItem"></param>
+        public void OnSelectionChanged(SelectionItemAccessible selectItem)
         {
             if (SelectedItems == null)
             {
@@ -47,41 +47,41 @@ namespace Autodesk.LorsaLio
 
             if (CanMutipleSelection == true || SelectedItems.Count ==0)
             {
-                SelectedItems.Add(selectIntem);
+                SelectedItems.Add(selectItem);
                 return;
             }
 
-            SelectedItems[0] = selectIntem;
+            SelectedItems[0] = selectItem;
         }
 
-        public void RemoveSelection(SelectionItemAccessible selectIntem)
+        public void RemoveSelection(SelectionItemAccessible selectItem)
         {
-            SelectedItems.Remove(selectIntem);
+            SelectedItems.Remove(selectItem);
         }
 
-        public void AddSelectedItem(SelectionItemAccessible selectIntem)
-        {
-            if (SelectedItems == null)
-            {
-                SelectedItems = new List<SelectionItemAccessible>();
-            }
-
-            if (!SelectedItems.Contains(selectIntem))
-            {
-                SelectedItems.Add(selectIntem);
-            }
-        }
-
-        public void RemoveSelectedItem(SelectionItemAccessible selectIntem)
+        public void AddSelectedItem(SelectionItemAccessible selectItem)
         {
             if (SelectedItems == null)
             {
                 SelectedItems = new List<SelectionItemAccessible>();
             }
 
-            if (SelectedItems.Contains(selectIntem))
+            if (!SelectedItems.Contains(selectItem))
             {
-                SelectedItems.Remove(selectIntem);
+                SelectedItems.Add(selectItem);
+            }
+        }
+
+        public void RemoveSelectedItem(SelectionItemAccessible selectItem)
+        {
+            if (SelectedItems == null)
+            {
+                SelectedItems = new List<SelectionItemAccessible>();
+            }
+
+            if (SelectedItems.Contains(selectItem))
+            {
+                SelectedItems.Remove(selectItem);
             }
         }
 

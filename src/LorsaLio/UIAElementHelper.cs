@@ -93,11 +93,11 @@ namespace Autodesk.LorsaLio
                     settings.OmitXmlDeclaration = true;
                     using (var xmlWriter = XmlWriter.Create(writer, settings))
                     {
-                        var emptyNamepsaces = new XmlSerializerNamespaces();
-                        emptyNamepsaces.Add(String.Empty, String.Empty);
+                        var emptyNamespaces = new XmlSerializerNamespaces();
+                        emptyNamespaces.Add(String.Empty, String.Empty);
 
                         var serializer = new XmlSerializer(uiaInfo.GetType());
-                        serializer.Serialize(xmlWriter, uiaInfo, emptyNamepsaces);
+                        serializer.Serialize(xmlWriter, uiaInfo, emptyNamespaces);
 
                         ret = writer.ToString();
                     }
@@ -192,8 +192,8 @@ namespace Autodesk.LorsaLio
 		
 		static public void RaiseCustomAutomationEvent(UiaAccessibleObjectBase provider, int propId, string value, AutomationElementInfo info)
 		{
-			ElementInfoCollector customeInfo = new ElementInfoCollector(propId, value, info);
-			string res = SerializeAutomationElementInfo(customeInfo);
+			ElementInfoCollector customInfo = new ElementInfoCollector(propId, value, info);
+			string res = SerializeAutomationElementInfo(customInfo);
 			provider.RaiseAutomationPropertyChangedEvent(UIA.UIA.ValueValuePropertyId, "", res);
 		}
     }

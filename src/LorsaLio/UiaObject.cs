@@ -285,22 +285,22 @@ namespace Autodesk.LorsaLio
 
             if (Owner != null)
             {
-                string controlName = Owner.GetType().Name;
+                string typeName = Owner.GetType().Name;
                 string ctrlName = Owner.Name;
 
                 // fix situation of control name is empty.
                 if (string.IsNullOrEmpty(ctrlName) && Parent != null && Parent.ChildrenCount != 0)
                 {
                     int ctrlPos = Parent.Children.IndexOf(this);
-                    autoId = string.Format(Consts.Automation_Prefix_0_1, controlName, ctrlPos);
+                    autoId = string.Format(Consts.Automation_Prefix_0_1, typeName, ctrlPos);
                 }
-                else if (ctrlName.StartsWith(controlName))
+                else if (ctrlName.StartsWith(typeName))
                 {
                     autoId = ctrlName;
                 }
                 else
                 {
-                    autoId = string.Format(Consts.Automation_Prefix_0_1, controlName, ctrlName);
+                    autoId = string.Format(Consts.Automation_Prefix_0_1, typeName, ctrlName);
                 }
             }
             return autoId;

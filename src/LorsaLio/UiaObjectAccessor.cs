@@ -59,9 +59,9 @@ namespace Autodesk.LorsaLio
         {
             if (s_accessibleMap == null)
                 s_accessibleMap = new Dictionary<IntPtr, UiaAccessibleObjectBase>();
-            UiaAccessibleObjectBase types;
-            s_accessibleMap.TryGetValue(hwnd, out types);
-            return types;
+            UiaAccessibleObjectBase accessible;
+            s_accessibleMap.TryGetValue(hwnd, out accessible);
+            return accessible;
         }
 
         #region WndProc
@@ -153,10 +153,10 @@ namespace Autodesk.LorsaLio
                     return IntPtr.Zero;
             }
 
-            IntPtr IntCallBack;
-            if (_ControlsOldCallBack.TryGetValue(hwnd, out IntCallBack))
+            IntPtr oldWndProc;
+            if (_ControlsOldCallBack.TryGetValue(hwnd, out oldWndProc))
             {
-                return NativeMethods.CallWindowProc(IntCallBack, hwnd, uMsg, wParam, lParam);
+                return NativeMethods.CallWindowProc(oldWndProc, hwnd, uMsg, wParam, lParam);
             }
             else
             {
