@@ -141,7 +141,7 @@ namespace Autodesk.LorsaLio
 
         private static IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam)
         {
-            if (uMsg == User32Api.WM_GETOBJECT && (int)lParam.ToInt64() == UiaCoreProviderApi.RootObjectId)
+            if (IsGetUiaObject(Message.Create(hwnd, uMsg, wParam, lParam)))
             {
                 var el = UiaObjectAccessor.TryGetAccessible(hwnd);
                 if (el != null)
